@@ -1,0 +1,11 @@
+namespace FenroTor.UI.Commands
+{
+    /// <summary>
+    /// Kept only for namespace documentation.
+    /// </summary>
+    class NamespaceDoc
+    {
+
+        //this class just holds the namespace documentation for doxygen
+    }
+}

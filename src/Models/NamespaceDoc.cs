@@ -1,0 +1,10 @@
+namespace FenroTor.UI.Models
+{
+    /// <summary>
+    /// Kept only for namespace documentation.
+    /// </summary>
+    class NamespaceDoc
+    {
+        //this class just holds the namespace documentation for doxygen
+    }
+}
