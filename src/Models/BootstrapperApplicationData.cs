@@ -34,15 +34,17 @@ namespace FenroTor.UI.Models
         }
         /// <summary>
         /// Reads BootstrapperApplicationData.xml from the folder of this assembly. The file stream
-        /// is left open after the read.
+        /// is closed when the read ends.
         /// </summary>
         public static BootstrapperApplicationData Deserialize()
         {
             string cwd = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             string xmlFile = Path.Combine(cwd, "BootstrapperApplicationData.xml");
             var serializer = new XmlSerializer(typeof(BootstrapperApplicationData));
-            FileStream reader = new FileStream(xmlFile, FileMode.Open);
-            return (BootstrapperApplicationData)serializer.Deserialize(reader);
+            using (FileStream reader = new FileStream(xmlFile, FileMode.Open))
+            {
+                return (BootstrapperApplicationData)serializer.Deserialize(reader);
+            }
         }
     }
 
