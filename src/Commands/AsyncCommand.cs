@@ -76,10 +76,13 @@ namespace FenroTor.UI.Commands
                     // Cleared in finally so a throwing delegate cannot leave the command blocked
                     // for good.
                     _isExecuting = false;
+                    RaiseCanExecuteChanged();
                 }
             }
-
-            RaiseCanExecuteChanged();
+            else
+            {
+                RaiseCanExecuteChanged();
+            }
         }
 
         /// <summary>
@@ -144,12 +147,15 @@ namespace FenroTor.UI.Commands
                 finally
                 {
                     _isExecuting = false;
+                    RaiseCanExecuteChanged();
                 }
             }
-
-            // Even if command failed to execute, raise CanExecuteChanged
-            // to handle IsExecuting properties
-            RaiseCanExecuteChanged();
+            else
+            {
+                // Even if command failed to execute, raise CanExecuteChanged
+                // to handle IsExecuting properties
+                RaiseCanExecuteChanged();
+            }
         }
 
         /// <summary>
