@@ -10,6 +10,8 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 
+[assembly: BootstrapperApplication(typeof(FenroTor.UI.CustomBootstrapperApplication))]
+
 namespace FenroTor.UI
 {
     /// <summary>
