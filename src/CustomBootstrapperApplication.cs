@@ -77,10 +77,9 @@ namespace FenroTor.UI
                     // without '=' is ignored.
                     if (ccommandLineArg.Contains("="))
                     {
-                        // Split takes only the first two pieces, so in "A=b=c" the variable A gets
-                        // "b" and the rest is dropped.
-                        string cargumentVariableName = ccommandLineArg.Split('=')[0];
-                        string cargumentVariableValue = ccommandLineArg.Split('=')[1];
+                        // Split at the first '=' only, so in "A=b=c" the variable A gets "b=c".
+                        string cargumentVariableName = ccommandLineArg.Split(new[] { '=' }, 2)[0];
+                        string cargumentVariableValue = ccommandLineArg.Split(new[] { '=' }, 2)[1];
                         burnUIModel.SetBurnVariable(cargumentVariableName, cargumentVariableValue);
                     }
 
@@ -100,7 +99,7 @@ namespace FenroTor.UI
                     Dispatcher.Invoke(new Action(() => { ViewModel.InstallCommand.Execute(null); }));
                 }
                 // Reached after the dispatcher stops or the silent command starts; the exit code
-                // is whatever FinalResult holds at that moment.
+                // is the status of the last ExecuteComplete, or 0 when none came yet.
                 Engine.Quit(burnUIModel.FinalResult);
             }
             else

@@ -281,6 +281,7 @@ namespace FenroTor.UI.ViewModels
         private void BootstrapperApplication_ExecuteComplete(object sender, ExecuteCompleteEventArgs e)
         {
             IsProgressVisible = false;
+            BurnUIModel.FinalResult = e.Status;
             BurnUIModel.LogMessage($"WixBundleInstalled = {BurnUIModel.BootstrapperApplication.Engine.StringVariables["WixBundleInstalled"]} Status = {e.Status}");
             // A non-zero status is an HRESULT failure and shows the error screen.
             if (e.Status != 0)
