@@ -24,5 +24,18 @@ namespace FenroTor.UI.Tests
             Assert.Equal("1036", configuration.Languages.First(l => l.ShortCode == "fr-FR").Code);
             Assert.Contains(configuration.Languages, l => l.Name.Equals("Deutsch"));
         }
+
+        [Fact]
+        public void Serialize_WritesAFileThatDeserializeReadsBack()
+        {
+            string path = Path.GetTempFileName();
+            var configuration = new LanguageConfiguration { Languages = new[] { new Language { Name = "Français", Code = "1036", ShortCode = "fr-FR" } } };
+
+            configuration.Serialize(path);
+            Language language = Assert.Single(LanguageConfiguration.Deserialize(new FileInfo(path)).Languages);
+            File.Delete(path);
+
+            Assert.Equal(("Français", "1036", "fr-FR"), (language.Name, language.Code, language.ShortCode));
+        }
     }
 }
