@@ -103,7 +103,12 @@ namespace FenroTor.UI
                 Engine.Quit(burnUIModel.FinalResult);
             }
             else
+            {
                 Application.Current.Shutdown();
+                // A false bundle condition is a failed install for the caller:
+                // ERROR_INSTALL_FAILURE, as a failed launch condition gives.
+                Engine.Quit(1603);
+            }
 
         }
 
@@ -121,7 +126,8 @@ namespace FenroTor.UI
                     // until the user presses OK.
                     MessageBoxResult Result = MessageBox.Show(ViewModel.BurnUIModel.BootstrapperApplicationData.WixBalCondtion.Message, "Condition", MessageBoxButton.OK, MessageBoxImage.Hand);
                     conditionEvaluated = true;
-                    Application.Current.Shutdown();
+                    // The Application belongs to Run's thread, not to this engine thread.
+                    Dispatcher.BeginInvoke(new Action(() => Application.Current.Shutdown()));
                 }
                 else
                     conditionMet = true;

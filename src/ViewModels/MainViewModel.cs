@@ -254,11 +254,19 @@ namespace FenroTor.UI.ViewModels
         }
 
         /// <summary>
-        /// Apply starts straight after planning, without any further user step.
+        /// Apply starts straight after a successful plan, without any further user step; a failed
+        /// plan shows the error screen instead.
         /// </summary>
         private void BootstrapperApplication_PlanComplete(object sender, PlanCompleteEventArgs e)
         {
-            BurnUIModel.ApplyAction();
+            if (e.Status != 0)
+            {
+                BurnUIModel.FinalResult = e.Status;
+                IsSellectionVisible = false;
+                ShowError = true;
+            }
+            else
+                BurnUIModel.ApplyAction();
         }
 
         /// <summary>
