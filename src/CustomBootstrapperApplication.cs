@@ -70,17 +70,17 @@ namespace FenroTor.UI
             }
             if (conditionMet)
             {
-                var ccommandLineArgs = this.Command.GetCommandLineArgs();
-                foreach (var ccommandLineArg in ccommandLineArgs)
+                var commandLineArgs = this.Command.GetCommandLineArgs();
+                foreach (var commandLineArg in commandLineArgs)
                 {
                     // Arguments of the form NAME=VALUE become Burn string variables; anything
                     // without '=' is ignored.
-                    if (ccommandLineArg.Contains("="))
+                    if (commandLineArg.Contains("="))
                     {
                         // Split at the first '=' only, so in "A=b=c" the variable A gets "b=c".
-                        string cargumentVariableName = ccommandLineArg.Split(new[] { '=' }, 2)[0];
-                        string cargumentVariableValue = ccommandLineArg.Split(new[] { '=' }, 2)[1];
-                        burnUIModel.SetBurnVariable(cargumentVariableName, cargumentVariableValue);
+                        string argumentVariableName = commandLineArg.Split(new[] { '=' }, 2)[0];
+                        string argumentVariableValue = commandLineArg.Split(new[] { '=' }, 2)[1];
+                        burnUIModel.SetBurnVariable(argumentVariableName, argumentVariableValue);
                     }
 
 
