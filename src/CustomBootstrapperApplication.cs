@@ -38,7 +38,6 @@ namespace FenroTor.UI
             BootstrapperApplicationData bootstrapperApplicationData = BootstrapperApplicationData.Deserialize();
 
             BurnUIModel burnUIModel = new BurnUIModel(this, bootstrapperApplicationData);     
-            var productState = Engine.StringVariables["WixBundleInstalled"];
 
             // WPF allows only one Application per AppDomain, so one is created only when none
             // exists yet.
@@ -50,8 +49,7 @@ namespace FenroTor.UI
             // ResourceAssembly, which is empty when hosted by Burn.
             if (Application.ResourceAssembly == null)
             {
-                var asm = typeof(CustomBootstrapperApplication).Assembly;
-                Application.ResourceAssembly = asm;
+                Application.ResourceAssembly = typeof(CustomBootstrapperApplication).Assembly;
             }
             // MainViewModel reads WixBundleInstalled and the language file in its constructor, so
             // it is built before Detect runs.
@@ -124,7 +122,7 @@ namespace FenroTor.UI
                 {
                     // The message text comes from the bundle data, and the box blocks this thread
                     // until the user presses OK.
-                    MessageBoxResult Result = MessageBox.Show(ViewModel.BurnUIModel.BootstrapperApplicationData.WixBalCondtion.Message, "Condition", MessageBoxButton.OK, MessageBoxImage.Hand);
+                    MessageBox.Show(ViewModel.BurnUIModel.BootstrapperApplicationData.WixBalCondtion.Message, "Condition", MessageBoxButton.OK, MessageBoxImage.Hand);
                     conditionEvaluated = true;
                     // The Application belongs to Run's thread, not to this engine thread.
                     Dispatcher.BeginInvoke(new Action(() => Application.Current.Shutdown()));

@@ -275,7 +275,7 @@ namespace FenroTor.UI.ViewModels
         /// </summary>
         private void BootstrapperApplication_RegisterBegin(object sender, RegisterBeginEventArgs e)
         {
-            var test = CustomBootstrapperApplication.IsCurrentUserInAdminGroup();
+            CustomBootstrapperApplication.IsCurrentUserInAdminGroup();
             IsProgressVisible = true;
             IsSellectionVisible = false;
             IsInstalled = false;
