@@ -38,8 +38,8 @@ namespace FenroTor.UI.Models
         /// </summary>
         public static BootstrapperApplicationData Deserialize()
         {
-            string cwd = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            string xmlFile = Path.Combine(cwd, "BootstrapperApplicationData.xml");
+            string dirPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            string xmlFile = Path.Combine(dirPath, "BootstrapperApplicationData.xml");
             var serializer = new XmlSerializer(typeof(BootstrapperApplicationData));
             using (FileStream reader = new FileStream(xmlFile, FileMode.Open))
             {

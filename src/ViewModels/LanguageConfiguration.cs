@@ -12,7 +12,7 @@ namespace FenroTor.UI.ViewModels
         public string Serialize() => JsonConvert.SerializeObject(this);
 
         public static LanguageConfiguration Deserialize(FileInfo sourceFile) => Deserialize(File.ReadAllText(sourceFile.FullName));
-        public static LanguageConfiguration Deserialize(string releaseJson) => JsonConvert.DeserializeObject<LanguageConfiguration>(releaseJson);
+        public static LanguageConfiguration Deserialize(string languagesJson) => JsonConvert.DeserializeObject<LanguageConfiguration>(languagesJson);
         public Language[] Languages { get; set; }
     }
     /// <summary>
