@@ -124,8 +124,6 @@ namespace FenroTor.UI
                     // until the user presses OK.
                     MessageBox.Show(ViewModel.BurnUIModel.BootstrapperApplicationData.WixBalCondtion.Message, "Condition", MessageBoxButton.OK, MessageBoxImage.Hand);
                     conditionEvaluated = true;
-                    // The Application belongs to Run's thread, not to this engine thread.
-                    Dispatcher.BeginInvoke(new Action(() => Application.Current.Shutdown()));
                 }
                 else
                     conditionMet = true;
